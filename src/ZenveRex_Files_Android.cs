@@ -133,7 +133,7 @@ namespace SelleDor
                     }
                 }
 
-                JObject[] documents = FormCustodian.Instance.getDocumentMetaData();
+                List<JObject> documents = FormCustodian.Instance.getDocumentMetaData();
                 foreach (JObject docMeta in documents)
                 {
                     String formName = (string)docMeta["formName"];

@@ -10,7 +10,6 @@ using Android.Widget;
 using Android.Text;
 
 using SelleDor;
-using SelleDor.Server;
 
 namespace SelleDor.Settings
 {

@@ -13,7 +13,6 @@ using SelleDor.UI;
 
 using SelleDor.Documents;
 
-using SelleDor.Server;
 
 namespace SelleDor.Settings
 {

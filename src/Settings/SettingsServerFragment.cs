@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 
 using SelleDor;
-using SelleDor.Server;
 
 namespace SelleDor.Settings
 {

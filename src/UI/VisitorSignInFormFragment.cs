@@ -6,7 +6,6 @@ using Android.Support.V4.Text;
 using Android.Views;
 using Android.Widget;
 
-using Xamarin.Insights;
 
 
 using SelleDor.UI;
