@@ -88,10 +88,10 @@ public class FormsListAdapter : BaseAdapter<SelleDor.FormOrDocEntry>
             // back to "sdate stime" only when both are non-empty, e.g. "A B".
             if (entry.docMeta != null) {
                 view.SetBackgroundColor(Android.Graphics.Color.LightPink);
-                String docDesc = (String)entry.formMeta["formDescription"];
+                String docDesc = (String)entry.docMeta["formDescription"];
                 if (string.IsNullOrEmpty(docDesc)) {
-                    String sdate = (String)entry.formMeta["sdate"];
-                    String stime = (String)entry.formMeta["stime"];
+                    String sdate = (String)entry.docMeta["sdate"];
+                    String stime = (String)entry.docMeta["stime"];
                     if (!string.IsNullOrEmpty(sdate) && !string.IsNullOrEmpty(stime)) {
                         cellDescription = string.Format("{0} {1}", sdate, stime);
                     }

@@ -350,7 +350,8 @@ namespace SelleDor
 
         public void uploadImage(Android.Net.Uri uri)
         {
-            formView.uploadImage(uri);
+            // The image belongs to the page on screen, which need not be a form.
+            (currentDisplayer as WebDisplayer)?.uploadImage(uri);
         }
     }
 

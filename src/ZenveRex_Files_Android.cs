@@ -137,7 +137,8 @@ namespace SelleDor
                 foreach (JObject docMeta in documents)
                 {
                     String formName = (string)docMeta["formName"];
-                    JObject formMeta = _formMetaData[formName];
+                    JObject formMeta;
+                    _formMetaData.TryGetValue(formName, out formMeta);
                     _availableEntries.Add(new FormOrDocEntry(formMeta, docMeta));
                 }
 
@@ -199,8 +200,8 @@ namespace SelleDor
                         }
                         if ((x.docMeta != null) && (y.docMeta != null))
                         {
-                            string xDesc = (string)x.formMeta["formDescription"];
-                            string yDesc = (string)y.formMeta["formDescription"];
+                            string xDesc = (string)x.docMeta["formDescription"];
+                            string yDesc = (string)y.docMeta["formDescription"];
                             return String.Compare(xDesc, yDesc);
                         }
                         return 0;

@@ -18,7 +18,7 @@ namespace SelleDor
 
         protected MyWebChromeClient myWebChromeClient;
 
-        public AppAndroidUI app_ui;
+        public AppAndroidUI app_ui { get { return android_ui; } set { android_ui = value; } }
 
         public virtual void postInflation(Android.Views.View nview)
         {

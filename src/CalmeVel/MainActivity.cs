@@ -110,6 +110,9 @@ namespace CalmeVel
 			case SelleDor.AndroidResourceName.ClockInFormFragment:
 				return Resource.Layout.frm_clockin;
 
+			case SelleDor.AndroidResourceName.GuardTourFragment:
+				return Resource.Layout.frm_guardtour;
+
 			case SelleDor.AndroidResourceName.SelectFormButton:
 				return Resource.Id.show_select_forms_list;
 

@@ -167,7 +167,7 @@ namespace SelleDor.Settings
 					}
 					else if (checkedId == android_ui.AndroidResourceID(AndroidResourceName.fcsServerRadio)) 
 					{
-						state.serverName = "fcs";
+						state.serverName = "drarira";
 					}
 					else if (checkedId == android_ui.AndroidResourceID(AndroidResourceName.fcsBetaServerRadio)) 
 					{
@@ -213,7 +213,7 @@ namespace SelleDor.Settings
 			case "alpha":
 				serverGroup.Check (android_ui.AndroidResourceID(AndroidResourceName.alphaServerRadio));
 				break;
-			case "fcs":
+			case "drarira":
 				System.Console.WriteLine ("checkCurrentServer forced fcs");
 				serverGroup.Check(android_ui.AndroidResourceID(AndroidResourceName.fcsServerRadio));
 				break;

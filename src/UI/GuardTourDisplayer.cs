@@ -57,6 +57,8 @@ namespace SelleDor.UI
 
 			// Cookies are stored here so that later requests from the web view carry the session.
 			state.storeCookies();
+
+			loadURL (URLEXT);
 		}
 
 		//this is going to override the super because it has the ability

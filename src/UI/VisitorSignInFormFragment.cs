@@ -54,6 +54,8 @@ namespace SelleDor.UI
 
 		public override void postInflation(View nview)
 		{
+			base.postInflation (nview);
+
 			Button exitButton = nview.FindViewById<Button>(android_ui.AndroidResourceID(AndroidResourceName.formExitButton));
 
 			if (exitButton != null) 

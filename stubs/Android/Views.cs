@@ -154,12 +154,14 @@ namespace Android.Views
 
 	public class MenuItem : Java.Lang.Object, IMenuItem
 	{
-		internal MenuItem(int id, string title)
+		internal MenuItem(int id, string title, Menu singleChoice = null)
 		{
 			ItemId = id;
 			Title = title;
+			this.singleChoice = singleChoice;
 		}
 
+		readonly Menu singleChoice;
 		internal readonly string Title;
 		internal bool Checked, Visible = true;
 
@@ -169,7 +171,15 @@ namespace Android.Views
 
 		public Java.Lang.ICharSequence TitleCondensedFormatted { get { return TitleFormatted; } }
 
-		public IMenuItem SetChecked(bool check) { Checked = check; return this; }
+		/// <summary>In a group whose checkableBehavior is single, checking an item unchecks the others.</summary>
+		public IMenuItem SetChecked(bool check)
+		{
+			foreach (MenuItem item in singleChoice?.Items ?? new List<MenuItem>()) {
+				item.Checked = false;
+			}
+			Checked = check;
+			return this;
+		}
 
 		public IMenuItem SetVisible(bool visible) { Visible = visible; return this; }
 	}
@@ -184,7 +194,8 @@ namespace Android.Views
 		internal Menu(XElement menu)
 		{
 			foreach (XElement item in menu.Descendants("item")) {
-				Items.Add(new MenuItem(LayoutInflater.ResourceId((string)item.Attribute(android + "id")), (string)item.Attribute(android + "title")));
+				bool single = (string)item.Parent.Attribute(android + "checkableBehavior") == "single";
+				Items.Add(new MenuItem(LayoutInflater.ResourceId((string)item.Attribute(android + "id")), (string)item.Attribute(android + "title"), single ? this : null));
 			}
 		}
 

@@ -86,7 +86,7 @@ namespace Device
 				Do(() => field.Text = parts.Length > 1 ? parts[1] : "");
 				break;
 			case "row":
-				ListView list = All(Activity.Window.DecorView).OfType<ListView>().First();
+				ListView list = All(Activity.Window.DecorView).OfType<ListView>().FirstOrDefault() ?? throw new CommandError("no list on the screen");
 				Do(() => list.PerformItemClick(int.Parse(arg)));
 				break;
 			case "home":
