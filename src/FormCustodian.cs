@@ -102,6 +102,8 @@ namespace SelleDor
                     formUpdateFailureCleanup();
                     return;
                 }
+                //! Save the list with the carried-over "lastUsed" values.
+                File.WriteAllText(formsDest, parsedForms.ToString());
 
                 //! See which forms don't need to be downloaded
                 var filepaths = Directory.EnumerateFiles(AppPaths.userFormsFolder(), "*.htm?", SearchOption.TopDirectoryOnly);

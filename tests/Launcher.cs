@@ -28,6 +28,7 @@ namespace Tests
 
 		public static Phone Start()
 		{
+			Portal.PortalServer.Log.Clear();
 			if (Directory.Exists(PortalData)) {
 				Directory.Delete(PortalData, true);
 			}
@@ -43,11 +44,15 @@ namespace Tests
 			return Phone.Start(Android.App.Application.DataFolder);
 		}
 
-		/// <summary>Runs a command and answers the screen after it.</summary>
-		public static string Do(this Phone phone, string command)
+		/// <summary>Runs commands and answers the screen after them.</summary>
+		public static string After(this Phone phone, params string[] commands)
 		{
-			phone.Run(command);
+			foreach (string command in commands) {
+				phone.Run(command);
+			}
 			return phone.Screen();
 		}
+
+		public static string[] PortalLog { get { return Portal.PortalServer.Log.ToArray(); } }
 	}
 }

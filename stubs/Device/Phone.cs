@@ -40,7 +40,8 @@ namespace Device
 			return phone;
 		}
 
-		void Do(Action action)
+		/// <summary>Runs on the main thread, then waits until the app is idle.</summary>
+		public void Do(Action action)
 		{
 			System.Threading.SynchronizationContext.SetSynchronizationContext(new Looper());
 			action();
