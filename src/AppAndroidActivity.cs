@@ -199,6 +199,9 @@ namespace SelleDor
                                 openCamera();
                             } else if(args.Which == 1) { //choose photo from library
                                 openGallery();
+                            } else { // cancel
+                                mUploadMessage.OnReceiveValue(null);
+                                mUploadMessage = null;
                             }
                         } );
 

@@ -29,6 +29,7 @@ namespace Tests
 		public static Phone Start()
 		{
 			Portal.PortalServer.Log.Clear();
+			Android.Content.Context.Granted.Clear();
 			if (Directory.Exists(PortalData)) {
 				Directory.Delete(PortalData, true);
 			}
