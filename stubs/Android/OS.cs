@@ -30,7 +30,6 @@ namespace Android.OS
 		/// <summary>Runs the queue on this thread until it is empty and nothing is in flight.</summary>
 		internal static void RunUntilIdle()
 		{
-			SetSynchronizationContext(new Looper());
 			while (true) {
 				if (queue.TryTake(out Action action, Volatile.Read(ref Busy) > 0 ? 20 : 50)) {
 					action();

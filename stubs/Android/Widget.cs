@@ -82,13 +82,7 @@ namespace Android.Widget
 		}
 	}
 
-	public interface IListAdapter
-	{
-		int Count { get; }
-		View GetView(int position, View convertView, ViewGroup parent);
-	}
-
-	public abstract class BaseAdapter : Java.Lang.Object, IListAdapter
+	public abstract class BaseAdapter : Java.Lang.Object
 	{
 		internal event Action Changed;
 
@@ -112,18 +106,9 @@ namespace Android.Widget
 
 		public class ItemClickEventArgs : EventArgs
 		{
-			public ItemClickEventArgs(AdapterView parent, View view, int position, long id)
-			{
-				Parent = parent;
-				View = view;
-				Position = position;
-				Id = id;
-			}
+			public ItemClickEventArgs(int position) { Position = position; }
 
-			public AdapterView Parent { get; }
-			public View View { get; }
 			public int Position { get; }
-			public long Id { get; }
 		}
 	}
 
@@ -154,7 +139,7 @@ namespace Android.Widget
 			rows = Enumerable.Range(0, adapter.Count).Select(i => adapter.GetView(i, i < rows.Count ? rows[i] : null, this)).ToList();
 		}
 
-		internal void PerformItemClick(int position) { ItemClick?.Invoke(this, new ItemClickEventArgs(this, rows[position], position, position)); }
+		internal void PerformItemClick(int position) { ItemClick?.Invoke(this, new ItemClickEventArgs(position)); }
 	}
 }
 

@@ -61,6 +61,8 @@ namespace Device
 			return new[] { view }.Concat(view.Children.SelectMany(All));
 		}
 
+		static int Number(string arg) { return int.TryParse(arg, out int number) ? number : throw new CommandError("not a number: " + arg); }
+
 		AlertDialog Dialog { get { return Activity.OpenDialog ?? throw new CommandError("no dialog is open"); } }
 
 		/// <summary>Runs one command line and answers what it printed, if anything, before the screen.</summary>
@@ -88,7 +90,11 @@ namespace Device
 				break;
 			case "row":
 				ListView list = All(Activity.Window.DecorView).OfType<ListView>().FirstOrDefault() ?? throw new CommandError("no list on the screen");
-				Do(() => list.PerformItemClick(int.Parse(arg)));
+				int position = Number(arg);
+				if (position < 0 || position >= list.Children.Count()) {
+					throw new CommandError("no such row: " + arg);
+				}
+				Do(() => list.PerformItemClick(position));
 				break;
 			case "home":
 				Do(() => Activity.OnOptionsItemSelected(new MenuItem(Android.Resource.Id.Home, "Home")));
@@ -108,7 +114,11 @@ namespace Device
 				break;
 			case "item":
 				AlertDialog dialog = Dialog;
-				Do(() => dialog.Click(dialog.Items == null ? -1 : int.Parse(arg)));
+				int which = dialog.Items == null ? -1 : Number(arg);
+				if (which >= (dialog.Items?.Length ?? 0)) {
+					throw new CommandError("no such item: " + arg);
+				}
+				Do(() => dialog.Click(which));
 				break;
 			case "js":
 				WebView page = Page;
