@@ -50,7 +50,7 @@ namespace Tests
 
 		static string Run(string data, string commands)
 		{
-			var device = Process.Start(new ProcessStartInfo("dotnet", "Device.dll " + data) { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true });
+			var device = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Device.dll") + "\" " + data) { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true });
 			device.StandardInput.Write(commands);
 			device.StandardInput.Close();
 			device.ErrorDataReceived += (sender, e) => { };
