@@ -27,7 +27,9 @@ namespace Android.Content
 		static readonly XNamespace android = "http://schemas.android.com/apk/res/android";
 		internal static readonly HashSet<string> Granted = new HashSet<string>();
 
-		internal static XElement Manifest { get { return XElement.Load(Path.Combine(AppContext.BaseDirectory, "Properties", "AndroidManifest.xml")); } }
+		static readonly Lazy<XElement> manifest = new Lazy<XElement>(() => XElement.Load(Path.Combine(AppContext.BaseDirectory, "Properties", "AndroidManifest.xml")));
+
+		static XElement Manifest { get { return manifest.Value; } }
 
 		internal static bool Declares(string permission)
 		{

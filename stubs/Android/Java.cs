@@ -1,6 +1,4 @@
 // Stand-in for the Java types that Xamarin.Android binds (Java.Lang, Java.IO): only what the app calls.
-using System.Linq;
-
 namespace Java.Lang
 {
 	public interface ICharSequence { }
@@ -18,7 +16,7 @@ namespace Java.Lang
 
 		public static implicit operator Object(Object[] value) { return value == null ? null : new Object(value); }
 
-		public override string ToString() { return Value is Object[] items ? string.Join(",", items.Select(i => i.ToString())) : Value?.ToString() ?? base.ToString(); }
+		public override string ToString() { return Value?.ToString() ?? base.ToString(); }
 	}
 
 	public sealed class String : Object, ICharSequence
