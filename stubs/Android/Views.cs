@@ -91,7 +91,8 @@ namespace Android.Views
 		{
 			string[] parts = reference.TrimStart('@', '+').Split('/');
 			string kind = char.ToUpper(parts[0][0]) + parts[0].Substring(1);
-			return (int)Android.App.Application.Resources.GetNestedType(kind).GetField(parts[1]).GetValue(null);
+			// A name that the app does not have answers View.NO_ID (-1), which no view holds.
+			return (int?)Android.App.Application.Resources.GetNestedType(kind).GetField(parts[1])?.GetValue(null) ?? -1;
 		}
 
 		internal static XElement Load(string folder, string kind, int id)

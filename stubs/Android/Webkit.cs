@@ -146,7 +146,10 @@ namespace Android.Webkit
 			html = page;
 			engine = new Engine();
 			engine.SetValue("__log", new Action<string>(message => Console.WriteLine("console: " + message)));
-			engine.Execute("var console = { log: function () { __log(Array.prototype.slice.call(arguments).join(' ')); } };");
+			engine.Execute("var console = { log: function () { __log(Array.prototype.map.call(arguments, String).join(' ')); } };");
+			// Of the DOM, only document.getElementById: the loaded page's element with that id, or null.
+			engine.SetValue("__tagOf", new Func<string, string>(id => Regex.Match(page, "<(\\w+)[^>]*\\sid=[\"']" + Regex.Escape(id) + "[\"']", RegexOptions.IgnoreCase).Groups[1].Value));
+			engine.Execute("var document = { getElementById: function (id) { var tag = __tagOf(id); return tag ? { id: id, tagName: tag.toUpperCase() } : null; } };");
 			foreach (Match script in Regex.Matches(page, "<script[^>]*>(.*?)</script>", RegexOptions.Singleline | RegexOptions.IgnoreCase)) {
 				Run(script.Groups[1].Value);
 			}
