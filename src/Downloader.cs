@@ -58,9 +58,9 @@ namespace SelleDor
                     var message = new HttpRequestMessage(HttpMethod.Post, uri);
                     message.Headers.Add("Cookie", app_state.getCookiesHeader());
 
-                    // .Result blocks on the send; EnsureSuccessStatusCode throws on non-2xx and
-                    // ends up in the inner catch, which returns false.
-                    var stream = await client.SendAsync(message, HttpCompletionOption.ResponseHeadersRead).Result
+                    // EnsureSuccessStatusCode throws on non-2xx and ends up in the inner catch,
+                    // which returns false.
+                    var stream = await (await client.SendAsync(message, HttpCompletionOption.ResponseHeadersRead))
                         .EnsureSuccessStatusCode()
                         .Content.ReadAsStreamAsync();
                     try {
@@ -122,7 +122,7 @@ namespace SelleDor
                     var message = new HttpRequestMessage(HttpMethod.Post, uri);
                     message.Headers.Add("Cookie", app_state.getCookiesHeader());
 
-                    var stream = await client.SendAsync(message, HttpCompletionOption.ResponseHeadersRead).Result
+                    var stream = await (await client.SendAsync(message, HttpCompletionOption.ResponseHeadersRead))
                         .EnsureSuccessStatusCode()
                         .Content.ReadAsStreamAsync();
                     try {
@@ -172,8 +172,8 @@ namespace SelleDor
         {
             var app_state = AppState.Instance;
             string dest = AppPaths.userFormsFolder();
-            // Every call writes to the same fixed file named "formName" in the forms folder.
-            dest = Path.Combine(dest, "formName");
+            // Saved as the requested form's HTML file in the forms folder.
+            dest = Path.Combine(dest, Path.GetFileNameWithoutExtension(csvFileName) + ".html");
             string path = "download_forms.php";
 
             var parms = new Dictionary<string, string>();

@@ -44,9 +44,11 @@ namespace Tests
 			phone.Do(AppUI.Instance.onDownloadForm);
 			Assert.Contains("page: Download Forms Forms for license CR00000A", phone.Screen());
 
+			File.Delete(FormCustodian.Instance.pathToForm("incident_report"));
+
 			phone.Run("link archonapp://{\"function\":\"downloadForm\",\"csv_filename\":\"incident_report.csv\"}");
 
-			Assert.Contains("<title>Incident Report</title>", File.ReadAllText(Path.Combine(AppPaths.userFormsFolder(), "formName")));
+			Assert.Contains("<title>Incident Report</title>", File.ReadAllText(FormCustodian.Instance.pathToForm("incident_report")));
 			Assert.Contains("ListView formslist", phone.After("link cirrus:back"));
 		}
 
@@ -66,12 +68,14 @@ namespace Tests
 		}
 
 		[Fact]
-		public void CancelAnswersThePageWithNothing()
+		public void CancelOrAnEmptyGalleryAnswersThePageWithNothing()
 		{
 			Phone phone = Launcher.Start();
 			phone.After("home", "drawer Binder", "file", "item 2");
 
 			Assert.Equal("\"\"", phone.Run("js uploaded"));
+			Assert.Contains("Dialog \"Add Photo\"", phone.After("file"));
+			phone.After("item 1");
 			Assert.Contains("Dialog \"Add Photo\"", phone.After("file"));
 		}
 
