@@ -60,16 +60,21 @@ namespace SelleDor
             
             Uri formsUri = new Uri(state.serverPath("enumerate_forms.php"));
             string formsDest = Path.Combine(AppPaths.userFormsFolder(), "metaData.json");
+            string oldFormsText = File.Exists(formsDest) ? File.ReadAllText(formsDest) : null;
 
             Downloader dl = new Downloader();
 
             // The new metadata list replaces the old file before it is known to parse; if parsing
-            // fails, the old list is gone.
+            // fails, the old list is written back.
             if (await dl.downloadFileAsync(formsUri, formsDest) == true)
             {
                 var parsedForms = getMetaData();
                 if (parsedForms == null)
                 {
+                    if (oldFormsText != null)
+                    {
+                        File.WriteAllText(formsDest, oldFormsText);
+                    }
                     formUpdateFailureCleanup();
                     return;
                 }
@@ -80,9 +85,8 @@ namespace SelleDor
                     foreach (JObject formMeta in parsedForms)
                     {
                         string name = (string)formMeta["name"];
-                        // A duplicate name makes Add throw, which aborts the whole update through
-                        // the catch below.
-                        if (name != "" && isPlainFileName(name))
+                        // A missing or repeated name is skipped; the first form with a name is kept.
+                        if (!string.IsNullOrEmpty(name) && isPlainFileName(name) && !formNamesToHTMLDownload.ContainsKey(name))
                         {
                             formNamesToHTMLDownload.Add(name, formMeta);
                             if (oldMetaData.ContainsKey(name) == true)
@@ -257,8 +261,8 @@ namespace SelleDor
         public bool formHasDocuments(string formName)
         {
             var saveFolderPath = AppPaths.userSaveFolder(formName);
-            // Throws if the save folder does not exist.
-            return Directory.GetFiles(saveFolderPath).Length > 0;
+            // A missing save folder holds no documents.
+            return Directory.Exists(saveFolderPath) && Directory.GetFiles(saveFolderPath).Length > 0;
         }
 
         public JArray getMetaData()
@@ -290,9 +294,8 @@ namespace SelleDor
 
             foreach (JObject formMeta in allMetaData) {
                 string name = (string)formMeta["name"];
-                // A missing name is null, not "", so it passes this check; Add then throws on a
-                // null key, and also on a duplicate name.
-                if (name != "")
+                // A missing or repeated name is skipped; the first form with a name is kept.
+                if (!string.IsNullOrEmpty(name) && !namedObjects.ContainsKey(name))
                 {
                     namedObjects.Add(name, formMeta);
                 }
@@ -311,8 +314,8 @@ namespace SelleDor
 
             foreach (JObject formMeta in allMetaData) {
                 string title = (string)formMeta["title"];
-                // Same for titles: a null title or two forms with one title make Add throw.
-                if (title != "")
+                // Same for titles: only the first form with a title is kept.
+                if (!string.IsNullOrEmpty(title) && !titledObjects.ContainsKey(title))
                 {
                     titledObjects.Add(title, formMeta);
                 }
@@ -381,8 +384,7 @@ namespace SelleDor
                 Console.WriteLine("Exception creating documents folder '{0}': '{1}", savePath, e);
             }
 
-            // Searches every form's save folder; an unreadable file aborts the whole listing with
-            // null, not just that file.
+            // Searches every form's save folder; an unreadable file is left out of the listing.
             foreach (string filepath in Directory.EnumerateFiles(savePath, "*.json", SearchOption.AllDirectories)) {
                 try {
                     var document = JObject.Parse(File.ReadAllText(filepath));
@@ -423,7 +425,7 @@ namespace SelleDor
                 }
                 catch (Exception e) {
                     Console.WriteLine("Error reading document file {0}: '{1}'", filepath, e);
-                    return null;
+                    continue;
                 }
             }
             return allMetaData;

@@ -60,6 +60,7 @@ namespace Tests
 			string metaData = Path.Combine(AppPaths.userFormsFolder(), "metaData.json");
 			var forms = JArray.Parse(File.ReadAllText(metaData));
 			forms[0]["lastUsed"] = 1234;
+			forms.Add(new JObject { ["title"] = "No name" });
 			File.WriteAllText(metaData, forms.ToString());
 			File.WriteAllText(Form("incident_report"), "edited here");
 			File.SetLastWriteTimeUtc(Form("incident_report"), DateTime.UtcNow.AddHours(1));
@@ -78,6 +79,7 @@ namespace Tests
 			phone.After("row 0", "js fields.guard = 'Bob'", "tap save", "tap nav_form_exit");
 			File.Delete(Path.Combine(Launcher.PortalData, "forms", "daily_report.html"));
 			File.Delete(Path.Combine(Launcher.PortalData, "forms", "incident_report.html"));
+			Directory.Delete(AppPaths.userSaveFolder("incident_report"));
 
 			Refresh(phone);
 
