@@ -175,7 +175,10 @@ namespace SelleDor
                 attachFiles.Add (thedata.ToString());
                 app_ui.uploadImage (thedata);
 
-                            }
+                            } else if (requestCode == 1000 || requestCode == 1001) {
+                mUploadMessage.OnReceiveValue(null);
+                mUploadMessage = null;
+            }
         }
 
         /// <summary>
@@ -205,6 +208,7 @@ namespace SelleDor
                             }
                         } );
 
+                    builder.SetCancelable(false);
                     builder.Show();
                 }
 
@@ -231,10 +235,13 @@ namespace SelleDor
                 Android.Database.ICursor cursor;
                 cursor = ContentResolver.Query(uri, null, null, null, null);
                 if (cursor != null) {
-                    cursor.MoveToFirst();
-                    int idx = cursor.GetColumnIndex("_data");
-                    doc_path = cursor.GetString(idx);
-                    cursor.Close();
+                    try {
+                        cursor.MoveToFirst();
+                        int idx = cursor.GetColumnIndex("_data");
+                        doc_path = cursor.GetString(idx);
+                    } finally {
+                        cursor.Close();
+                    }
                 }
             }
             return doc_path;

@@ -30,7 +30,7 @@ namespace SelleDor
             webDisp = nview.FindViewById<WebView>(android_ui.AndroidResourceID(AndroidResourceName.WebDisp));
             webDisp.Settings.JavaScriptEnabled = true;
             webDisp.Settings.DomStorageEnabled = true; // needed for offline resources to work (appCache flag not yet working...)
-            webDisp.Settings.MixedContentMode = MixedContentHandling.AlwaysAllow;
+            webDisp.Settings.MixedContentMode = MixedContentHandling.NeverAllow;
             webDisp.SetWebViewClient(new WebFragmentWebViewClient(this, displayer, app_ui));
             webDisp.SetWebChromeClient(myWebChromeClient as WebChromeClient);
 
@@ -41,7 +41,9 @@ namespace SelleDor
 
         public override void OnStart()
         {
+#if DEBUG
             WebView.SetWebContentsDebuggingEnabled(true);
+#endif
             base.OnStart();
             displayer.onViewLoaded();
         }

@@ -21,7 +21,7 @@ namespace Android.Webkit
 		void OnReceiveValue(Java.Lang.Object value);
 	}
 
-	public enum MixedContentHandling { AlwaysAllow = 0 }
+	public enum MixedContentHandling { NeverAllow = 1 }
 
 	public class WebSettings
 	{
