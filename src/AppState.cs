@@ -1,6 +1,7 @@
 using System;
 using System.Web;
 using System.IO;
+using Path = System.IO.Path;
 using System.Net;
 using System.Net.Http;
 using System.Collections.Generic;

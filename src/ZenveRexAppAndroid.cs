@@ -11,6 +11,7 @@ using Newtonsoft.Json;
 using System.Security.Cryptography;
 using Newtonsoft.Json.Linq;
 using System.IO;
+using Path = System.IO.Path;
 using ModernHttpClient;
 using System.Net.Http;
 using Android.Content.Res;
