@@ -171,9 +171,8 @@ namespace SelleDor
         public static void downloadForm ( string csvFileName, TaskDetails task )
         {
             var app_state = AppState.Instance;
-            string dest = AppPaths.userFormsFolder();
             // Saved as the requested form's HTML file in the forms folder.
-            dest = Path.Combine(dest, Path.GetFileNameWithoutExtension(csvFileName) + ".html");
+            string dest = FormCustodian.Instance.pathToForm(Path.GetFileNameWithoutExtension(csvFileName));
             string path = "download_forms.php";
 
             var parms = new Dictionary<string, string>();
