@@ -218,9 +218,9 @@ namespace SelleDor
         public Android.Net.Uri getImageUri(Android.Content.Context inContext, Android.Graphics.Bitmap inImage) {
             // Scales to exactly 1000x1000 without keeping the aspect ratio. InsertImage stores the
             // image in the public gallery titled "Title".
-            Android.Graphics.Bitmap inImage2 = Bitmap.CreateScaledBitmap (inImage, 1000, 1000, true);
+            Android.Graphics.Bitmap scaledImage = Bitmap.CreateScaledBitmap (inImage, 1000, 1000, true);
             String path = Android.Provider.MediaStore.Images.Media.InsertImage (
-                inContext.ContentResolver, inImage2, "Title", null);
+                inContext.ContentResolver, scaledImage, "Title", null);
             Console.WriteLine("path: " + path);
             return Android.Net.Uri.Parse (path);
         }

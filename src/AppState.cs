@@ -440,9 +440,9 @@ namespace SelleDor
         {
             // ActiveNetworkInfo is null when there is no active network, for example in airplane
             // mode.
-            ConnectivityManager displayDetails = (ConnectivityManager) 
+            ConnectivityManager connectivityManager = (ConnectivityManager) 
                                                      Application.Context.GetSystemService (Context.ConnectivityService);
-            NetworkInfo activeConnection = displayDetails.ActiveNetworkInfo;
+            NetworkInfo activeConnection = connectivityManager.ActiveNetworkInfo;
             return (activeConnection != null) && (activeConnection.IsConnected);
         }
 

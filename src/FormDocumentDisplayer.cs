@@ -151,9 +151,9 @@ namespace SelleDor
                 }
             }
 
-            JObject saveJOBject = new JObject();
-            saveJOBject.Add("document", dataJObject);
-            saveJOBject.Add("metaData", metaDataJObject);
+            JObject saveJObject = new JObject();
+            saveJObject.Add("document", dataJObject);
+            saveJObject.Add("metaData", metaDataJObject);
 
             // One file per document, named by its UUID, so saving the same document again
             // overwrites its earlier file.
@@ -163,7 +163,7 @@ namespace SelleDor
             using (StreamWriter file = File.CreateText(Path.Combine(AppPaths.userSaveFolder(name), filename)))
             using (JsonTextWriter writer = new JsonTextWriter(file))
             {
-                saveJOBject.WriteTo(writer);
+                saveJObject.WriteTo(writer);
             }
         }
 

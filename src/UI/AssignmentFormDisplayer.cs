@@ -20,11 +20,11 @@ namespace SelleDor.UI
     public class AssignmentFormFragment: WebFragment {
         
     
-        protected AssignmentFormDisplayer binder_displayer;
+        protected AssignmentFormDisplayer assignment_displayer;
 
         public AssignmentFormDisplayer AssignmentFragmentDisplayer {
             set {
-                this.binder_displayer = value;
+                this.assignment_displayer = value;
                 this.displayer = value;
             }
         }
@@ -73,14 +73,14 @@ namespace SelleDor.UI
 				string visibility_js = "var x = document.getElementById('side_drawer_widget_elt'); console.log(x);";
 				getJavascriptResultDelegate toggleDrawerFinishedDelegate = (retVal) =>
 				{
-					this.toogleDrawerFinished();
+					this.toggleDrawerFinished();
 				};
 				this.getJavascriptResult(String.Format("javascript: {0}", visibility_js), toggleDrawerFinishedDelegate);
 			}
             
         }
 
-        public void toogleDrawerFinished() 
+        public void toggleDrawerFinished() 
 		{
 			Console.WriteLine("Settings is now open.");
 		}
@@ -115,10 +115,10 @@ namespace SelleDor.UI
         {
             base.onViewLoaded();
 
-            var we_state = AppState.Instance;
-            var page_url = we_state.serverPath("assignments.php");
+            var app_state = AppState.Instance;
+            var page_url = app_state.serverPath("assignments.php");
             Console.WriteLine("PAGE ADDRESS: {0}", page_url);
-            we_state.storeCookies();
+            app_state.storeCookies();
 
             this.loadURL(page_url);
         }

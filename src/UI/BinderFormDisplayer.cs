@@ -38,11 +38,11 @@ namespace SelleDor.UI
         {
             base.onViewLoaded();
 
-            var we_state = AppState.Instance;
-            var page_url = we_state.serverPath("upload_form_binder.php");
+            var app_state = AppState.Instance;
+            var page_url = app_state.serverPath("upload_form_binder.php");
             Console.WriteLine("PAGE ADDRESS: {0}", page_url);
             // Cookies are stored before loading so the web view request carries the session.
-            we_state.storeCookies();
+            app_state.storeCookies();
 
             loadURL(page_url);
         }

@@ -58,13 +58,13 @@ namespace SelleDor.UI
 			AppState state = AppState.Instance;
 
 			// The path is resolved against the server currently chosen in settings.
-			string URLEXT = state.serverPath("hr_commander_clock_in.php");
-			System.Console.WriteLine("hr_commander_clock_in PAGE ADDRESS: {0}", URLEXT);
+			string page_url = state.serverPath("hr_commander_clock_in.php");
+			System.Console.WriteLine("hr_commander_clock_in PAGE ADDRESS: {0}", page_url);
 
 			// Cookies are stored before loadURL so that the request is authenticated.
 			state.storeCookies();
 
-			loadURL (URLEXT);
+			loadURL (page_url);
 		}
 
 	}

@@ -52,13 +52,13 @@ namespace SelleDor.UI
 			//doing here since old login process still do not set cookies
 			AppState state = AppState.Instance;
 			// This address is resolved against the selected server.
-			string URLEXT = state.serverPath("assignments.php");
-			System.Console.WriteLine("PAGE ADDRESS: {0}", URLEXT);
+			string page_url = state.serverPath("assignments.php");
+			System.Console.WriteLine("PAGE ADDRESS: {0}", page_url);
 
 			// Cookies are stored here so that later requests from the web view carry the session.
 			state.storeCookies();
 
-			loadURL (URLEXT);
+			loadURL (page_url);
 		}
 
 		//this is going to override the super because it has the ability

@@ -94,13 +94,13 @@ namespace SelleDor.UI
 				string toggleScript = "var x = document.getElementById('side_drawer_widget_elt'); console.log(x);";
 				getJavascriptResultDelegate getJavascriptResultDel = new getJavascriptResultDelegate (delegate (string retVal) 
 				{
-					toogleDrawerFinished();
+					toggleDrawerFinished();
 				});
 				getJavascriptResult(string.Format("javascript: {0}", toggleScript), getJavascriptResultDel);
 			}
 		}
 
-		public void toogleDrawerFinished()
+		public void toggleDrawerFinished()
 		{
 			System.Console.WriteLine("Settings is now open.");
 		}

@@ -61,14 +61,14 @@ namespace SelleDor.UI
 			AppState state = AppState.Instance;
 			// The page address is built from the currently selected server, so changing the server
 			// in settings changes which host this form loads from.
-			string URLEXT = state.serverPath("form.php?mode=visitor_signin_form");
-			System.Console.WriteLine("PAGE ADDRESS: {0}", URLEXT);
+			string page_url = state.serverPath("form.php?mode=visitor_signin_form");
+			System.Console.WriteLine("PAGE ADDRESS: {0}", page_url);
 
 			// Cookies are stored before the page loads so that the web view request carries the
 			// session.
 			state.storeCookies();
 
-			loadURL (URLEXT);
+			loadURL (page_url);
 		}
 
 	}
