@@ -232,8 +232,7 @@ namespace SelleDor
         public String getRealPathFromURI(Android.Net.Uri uri) {
             string doc_path = "";
             if (ContentResolver != null) {
-                Android.Database.ICursor cursor;
-                cursor = ContentResolver.Query(uri, null, null, null, null);
+                Android.Database.ICursor cursor = ContentResolver.Query(uri, null, null, null, null);
                 if (cursor != null) {
                     try {
                         cursor.MoveToFirst();

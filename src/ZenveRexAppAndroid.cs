@@ -258,7 +258,7 @@ namespace SelleDor
 
             String jsonString = File.ReadAllText(formSavePath);
             JObject jsonDoc = JObject.Parse(jsonString);
-            JObject jDocument = (jsonDoc as JObject)["document"] as JObject;
+            JObject jDocument = jsonDoc["document"] as JObject;
             if (jDocument != null)
             {
                 jDocument.Remove("formName");

@@ -32,7 +32,7 @@ namespace SelleDor
             webDisp.Settings.DomStorageEnabled = true; // needed for offline resources to work (appCache flag not yet working...)
             webDisp.Settings.MixedContentMode = MixedContentHandling.NeverAllow;
             webDisp.SetWebViewClient(new WebFragmentWebViewClient(this, displayer, app_ui));
-            webDisp.SetWebChromeClient(myWebChromeClient as WebChromeClient);
+            webDisp.SetWebChromeClient(myWebChromeClient);
 
             Console.WriteLine("Added Cookies for webView");
             CookieManager.Instance.AcceptThirdPartyCookies(webDisp);

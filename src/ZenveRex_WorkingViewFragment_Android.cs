@@ -79,8 +79,7 @@ namespace SelleDor
         public void handleJSONCallback(string sjson)
         {
             JObject json = JObject.Parse(sjson);
-            string function;
-            function = (string)json["function"];
+            string function = (string)json["function"];
             if ((function != null) && function.Length > 0)
             {
                 runJSONCallback(function, json);
@@ -91,13 +90,10 @@ namespace SelleDor
         {
             if (function.CompareTo("downloadForm") == 0)
             {
-                string csvFile;
-                string detailString;
-                csvFile = (string)parms["csv_filename"];
-                detailString = "downloadForm";
+                string csvFile = (string)parms["csv_filename"];
                 Dictionary<string, string> details = new Dictionary<string, string>();
                 details.Add("openWhenDone", "1");
-                TaskDetails t = new TaskDetails(detailString, details);
+                TaskDetails t = new TaskDetails("downloadForm", details);
                 System.Console.WriteLine("In runJSONCallback (" + function + ")");
                 Downloader.downloadForm(csvFile, t);
             }

@@ -215,7 +215,7 @@ namespace CalmeVel
 			default:
 				// Names without a mapping return 0, which Android treats as no resource, so the
 				// shared app gets no view or layout for them.
-				return  new int ();
+				return 0;
 			}
 		}
 		void setupDrawerContent(Android.Support.Design.Widget.NavigationView navigationView)
@@ -285,7 +285,7 @@ namespace CalmeVel
 				case Android.Resource.Id.Home:
 					// The toolbar home button arrives with the framework's Home id and opens the
 					// drawer from the start edge.
-					drawerLayout.OpenDrawer((int)Android.Support.V4.View.GravityCompat.Start);
+					drawerLayout.OpenDrawer(Android.Support.V4.View.GravityCompat.Start);
 					return true;
 			}
 			return base.OnOptionsItemSelected(item);

@@ -143,7 +143,7 @@ namespace SelleDor.Settings
 					&& checkedId != android_ui.AndroidResourceID(AndroidResourceName.fcsBetaServerRadio))
 				{
 					AppUI.Instance.showSimpleAlert ("Server", 
-						string.Format ("FCS users must select FCS or FCS Beta servers."), null);
+						"FCS users must select FCS or FCS Beta servers.", null);
 
 					// Reverting checks the radio button of the server that is already stored,
 					// because serverName was not changed.
