@@ -425,7 +425,6 @@ namespace SelleDor
                 }
                 catch (Exception e) {
                     Console.WriteLine("Error reading document file {0}: '{1}'", filepath, e);
-                    continue;
                 }
             }
             return allMetaData;
